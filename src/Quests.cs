@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+using UnityEngine;
+[System.Serializable]
+public class Quests
+{
+    public List<Quest>quests = new List<Quest>();
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class SaveAndLoad : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+    }
+}

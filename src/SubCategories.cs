@@ -1,0 +1,8 @@
+using UnityEngine;
+/// <summary>
+/// Class containing all the subcategories.
+/// </summary>
+[System.Serializable]
+public class SubCategories {
+    public SubCategory[] subcategories;
+}
