@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using UnityEngine.UI;
 
 [Serializable]
 public class Liker
@@ -18,4 +19,32 @@ public class Liker
 public class Likers
 {
 	public List<Liker> likers { get; set; }
+}
+
+public class LikersList : PooledScrollRect<Liker, LikerElement>
+{
+    public Liker user;
+
+    public void SetItems(List<Liker> items)
+    {
+        foreach (Liker like in items)
+        {
+            if (like.username.Equals(Integration.instance.username))
+            {
+                print("equals" + like.username);
+                user = like;
+                break;
+                
+            }
+        }
+
+        if (user != null)
+        {
+            items.Remove(user);
+        }
+
+        _scrollListData = items;
+        EnableVertical();
+
+    }
 }
