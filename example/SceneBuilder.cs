@@ -26,18 +26,20 @@ public static class SceneBuilder
     static readonly (string view, Type type)[] Parts = { ("AvatarGeneratorView", typeof(AvatarItemList)), ("DesignView", typeof(ItemList)), ("PortfolioView", typeof(CompletedTaskList)), ("PortfolioView", typeof(LikersList)), ("ShopView", typeof(ShopListCollections)), ("ShopView", typeof(ShopList)), ("ShopItemsView", typeof(ShopItemsList)), ("TopListView", typeof(TopListElementList)), ("TopListView", typeof(TopStylistList)), ("", typeof(ChallengeListView)) };
 
     // "Class.field" pattern -> what the scene holds there: component names, #tag, - (inactive), + (active),
-    // ^field (parent: the owner's object in that field), [N spec] (N children with that spec); for an array
-    // or list: the number of entries, then their spec.
+    // @name (its Image's sprite; for a sprite field: the sprite's name), ^field (parent: the owner's object
+    // in that field; ^field/name: its child of that name, made if missing), [N spec] (N children with that spec); for an array
+    // or list: the number of entries, then their spec; = alone: the owner's own component of the field's type.
     static readonly (Regex field, string spec)[] Specifics = new (string, string)[] {
         (@"^Animations\..*Animator$", "Button"),
         (@"^ChallengeViewNew\.challengesParent$", "VerticalLayoutGroup [12 ChallengeInfo Button Animator]"),
         (@"^ChallengeViewNew\.challengePrefab$", "LayoutElement ChallengeInfo Button Animator"),
+        (@"^ChallengeInfo\.challengeButton$", "="),  // a card is its own button (the tutorial enables it by the card)
         (@"^ChallengeListView\.challengePrefab$", "LayoutElement ChallengeInfo Button"),
         (@"^ChallengeViewNew\.availableModelsParent$", "GridLayoutGroup"),
         (@"\.availableModelPrefab$", "InvitationObject"),
         (@"^AvatarGeneratorView\.colorPickersParent$", "[4 [1 Button]]"),
         (@"^AvatarGeneratorView\..*Container$", "ItemInfo"),
-        (@"^DesignView\.(hair|pantsShortsSwimsuits|shirts|dress|jacketsAndKimonos|accessories|skirts|shoesAndSocks)Container$", "ItemInfo ^designViewDoll"),
+        (@"^DesignView\.(hair|pantsShortsSwimsuits|shirts|dress|jacketsAndKimonos|accessories|skirts|shoesAndSocks)Container$", "ItemInfo DragHandler CanvasGroup ^designViewDoll"),
         (@"^DesignView\.removeLayerItemsParent$", "[10 ItemListElement -]"),
         (@"^DesignView\.userWardrobe$", "ShopInListInfo ^shopListParent"),
         (@"^DesignView\.shopInDesignViewList_Prefab$", "ShopInListInfo"),
@@ -45,14 +47,21 @@ public static class SceneBuilder
         (@"^DesignView\.shopsParent$", "VerticalLayoutGroup"),
         (@"^DesignView\.trashImage$", "EventTrigger #Delete"),
         (@"^HomeView\.questPrefab$", "QuestInfo LayoutElement"),
+        (@"^HomeView\.rewardedModelImage$", "^questDescriptionIfOpen/rewardedModelFrame"),  // the frame ShowSelectedQuestInfo hides
         (@"^NotificationsPopUp\.notificationPrefab$", "NotificationElement"),
         (@"^HelperManager\.designDragGarmentPopUp$", "[1 Text]"),
+        (@"^HelperManager\.(helper|helperSpeechBubble|bubblePointer|blackMask)$", "-"),  // shown by the tutorial only
         (@"^GlobalManager\.popUp$", "SubmitPopUpViewModel"),
         (@"^RatingView\.ballsTo(Right|Left)Parent$", "[5]"),
         (@"^RatingView\.leftHeartButton$", "#LeftHeart"),
         (@"^RatingView\.rightHeartButton$", "#RightHeart"),
         (@"^RewardView\.textObjects$", "4 -"),
         (@"^RewardView\.reward(Task|Challenge)PopUp$", "+"),
+        (@"^RewardView\.challengeHc$", "^rewardChallengePopUp/hcRow"),
+        (@"^PortfolioView\.likedSprite$", "@sydämiä_0"),  // the heart sprites, by their names in the project
+        (@"^PortfolioView\.unlikedSprite$", "@sydämiä_1"),
+        (@"^CompletedTaskElement\.likeImage$", "@sydämiä_1"),
+        (@"^(MapView\.map|ShopItemsView\.shop)BoostTimer$", "-"),
         (@"^PortfolioView\.(likersWindow|designPopUp)$", "CanvasGroup +"),
     }.Select(s => (new Regex(s.Item1), s.Item2)).ToArray();
 
@@ -98,6 +107,7 @@ public static class SceneBuilder
             views.Add((RectTransform)view.transform);
         }
         screens.views = views.ToArray();
+        screens.currentState = ScreenManager.State.GameLogoView;  // as set in the inspector: Awake starts on the logo
         foreach (var part in Parts) Add(part.type, part.view == "" ? canvas.transform : canvas.transform.Find(part.view));
         foreach (Type t in Services) Add(t, null);
 
@@ -204,7 +214,8 @@ public static class SceneBuilder
         if (typeof(Object).IsAssignableFrom(type))
         {
             if (value as Object != null) return value;
-            if (type == typeof(Sprite)) return Resources.Load<Sprite>(name);
+            if (spec == "=") return owner.gameObject.GetComponent(type) ?? owner.gameObject.AddComponent(type);
+            if (type == typeof(Sprite)) return Resources.Load<Sprite>(spec.StartsWith("@") ? spec.Substring(1) : name);
             if (type == typeof(Texture2D)) return Resources.Load<Texture2D>(name);
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return value;
             Component known;
@@ -273,6 +284,7 @@ public static class SceneBuilder
     static void Furnish(GameObject go, string[] spec, Component owner, int depth, List<Type> types)
     {
         var children = new List<(int count, string[] spec)>();
+        string sprite = null;
         for (int i = 0; i < spec.Length; i++)
         {
             string s = spec[i];
@@ -284,11 +296,16 @@ public static class SceneBuilder
             }
             else if (s == "-" || s == "+") go.SetActive(s == "+");
             else if (s[0] == '#') go.tag = s.Substring(1);
+            else if (s[0] == '@') sprite = s.Substring(1);
             else if (s[0] == '^')
             {
-                FieldInfo f = owner.GetType().GetField(s.Substring(1));
+                string[] path = s.Substring(1).Split('/');
+                FieldInfo f = owner.GetType().GetField(path[0]);
                 if (f.GetValue(owner) as Object == null) FillField(owner, f, owner.gameObject, depth);
-                go.transform.SetParent(((Component)f.GetValue(owner)).transform, false);
+                object holder = f.GetValue(owner);
+                Transform parent = holder is GameObject g ? g.transform : ((Component)holder).transform;
+                if (path.Length > 1) parent = parent.Find(path[1]) ?? Child(path[1], parent).transform;
+                go.transform.SetParent(parent, false);
             }
             else types.Add(ComponentType(s));
         }
@@ -300,6 +317,7 @@ public static class SceneBuilder
             if (t.Assembly == Game) Fill(c, go, depth + 1);
             if (c is ScrollRect scroll) scroll.content = (RectTransform)Child("Content", go.transform).transform;
         }
+        if (sprite != null) go.GetComponent<Image>().sprite = Resources.Load<Sprite>(sprite);
         foreach (var child in children)
             for (int k = 0; k < child.count; k++)
                 Furnish(Child(go.name + k, go.transform), child.spec, owner, depth, new List<Type>());

@@ -1996,6 +1996,7 @@ public class DesignView : MonoBehaviour {
         }
 
         List<Item> items = Integration.instance.GetShopItems(currentCollectionId);
+        itemsInViewData = items;
         SortList(items);
         ItemList.instance.SetItems(items);
         StartCoroutine(ShowItems());

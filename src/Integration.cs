@@ -416,6 +416,7 @@ public class Integration : MonoBehaviour
             int resultsIn = openChallengeList.Find(c => c.challenge_id == design.challenge_id).state_time_max;
             RewardView.instance.StartCoroutine(RewardView.instance.DownloadAndAssignDollChallenge(doll.img_doll));
             RewardView.instance.SetShareButtonChallenge(doll.share_text, doll.share_url);
+            SocialShare.instance.StartCoroutine(SocialShare.instance.addPicture(doll.share_text, doll.img_doll, true));
             RewardView.instance.ShowVotingResultBox(resultsIn);
             OneSignalManager.instance.PostNotification(resultsIn, "results" + design.challenge_id, "The votes are in! See how your design did.");
         }));
@@ -434,6 +435,7 @@ public class Integration : MonoBehaviour
         {
             RewardView.instance.StartCoroutine(RewardView.instance.DownloadAndAssignDollTask(doll.img_doll));
             RewardView.instance.SetShareButtonTask(doll.share_text, doll.share_url);
+            SocialShare.instance.StartCoroutine(SocialShare.instance.addPicture(doll.share_text, doll.img_doll, false));
         }));
     }
 

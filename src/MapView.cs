@@ -35,7 +35,8 @@ public class MapView : MonoBehaviour
 	}
 
 	public void StartBoostTimer(){
-		
+		PlayerPrefs.SetString ("shopBoostTimerStarted", DateTime.Now.ToBinary ().ToString ());
+		PlayerPrefs.Save ();
 		StartCoroutine (StartBoostTimerRoutine (300));
 
 	}

@@ -1,8 +1,9 @@
 /*
  * The notifications inbox. ShowAllNotifications makes one row per notification in
  * Integration.userNotifications. The server credits the rewards when it hands the notifications
- * out, so claiming a row only counts them up in the top bar and removes the row; the pop-up
- * closes with the last one.
+ * out, so claiming a row fetches the stats, which count the top bar up to the server's amounts (a
+ * stats fetch since the delivery may already show them), and removes the row; the pop-up closes
+ * with the last one.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,7 +49,7 @@ public class NotificationsPopUp : MonoBehaviour
     {
         if (reward != null)
         {
-            GlobalManager.instance.UpdateCurrenciesNotification(reward);
+            Integration.instance.StartCoroutine(Integration.instance.GetStatsLevels());
         }
         rows.Remove(row);
         Destroy(row);

@@ -222,7 +222,7 @@ public class RatingView : MonoBehaviour {
                     winnerUsername.text = currentDuelPair.entryOne.username;
 
                 }
-                else if (difference > 1)
+                else if (difference > 0)
                 {
                     SubmitRating(currentDuelPair.entryOne.save_id, currentDuelPair.entryTwo.save_id, false);
 
@@ -260,7 +260,7 @@ public class RatingView : MonoBehaviour {
                     winnerUsername.text = currentDuelPair.entryTwo.username;
 
                 }
-                else if(difference > 1)
+                else if(difference > 0)
                 {
                     SubmitRating(currentDuelPair.entryTwo.save_id,currentDuelPair.entryOne.save_id, false);
                     ShowWinnerBox();

@@ -491,7 +491,7 @@ public class RewardView : MonoBehaviour {
 
 		TimeSpan result											= TimeSpan.FromSeconds(resultsIn);
 
-		string timePresentation									= string.Format("{0} hours, {1} minutes", result.Hours, result.Minutes);
+		string timePresentation									= string.Format("{0} hours, {1} minutes", (int)result.TotalHours, result.Minutes);
 
 		votingResultsTimeText.text								= timePresentation;
 

@@ -453,7 +453,9 @@ namespace GameServer
             }
 
             List<int> ids = body["items"].Select(t => (int)t["item_id"]).Distinct().ToList();
-            List<Item> bought = ids.Where(id => !player.auth.wardrobe.Contains(id)).Select(id => items.First(i => i.item_id == id)).ToList();
+            // The model's own outfit comes with the model; only the player's picks are bought.
+            Doll model = dolls.FirstOrDefault(d => challengeId != null && d.doll_id == (int?)body["doll_id"]);
+            List<Item> bought = ids.Where(id => !player.auth.wardrobe.Contains(id) && (model == null || !model.items.Any(i => i.item_id == id))).Select(id => items.First(i => i.item_id == id)).ToList();
             int useHc = (int?)body["use_hc"] ?? 0, getSc = (int?)body["get_sc"] ?? 0;
             if (getSc > useHc * CashPerDiamond)
                 throw new ArgumentException(useHc + " diamonds do not buy " + getSc + " cash");

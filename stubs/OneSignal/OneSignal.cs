@@ -45,8 +45,8 @@ public static class OneSignal {
         Tags[key] = value;
     }
 
+    // Clears the notifications shown in the device's tray; the stand-in shows none, so the posted ones stay.
     public static void ClearOneSignalNotifications() {
-        Notifications.Clear();
     }
 
     public static void PostNotification(Dictionary<string, object> data, OnPostNotificationSuccess onSuccess, OnPostNotificationFailure onFailure) {

@@ -1,0 +1,115 @@
+// Jobs 35-36: the old work view's challenge list, and the old 2D sprite dress-up prototype.
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class OldViewsTests : GameTest
+{
+    [Fact]
+    public void OldChallengeListIsBuiltFromTheServersChallenges()
+    {
+        StartGame();
+        ChallengeListView.instance.InitWrapper();
+        RunUntil(() => ScreenManager.instance.currentState == ScreenManager.State.WorkView);
+
+        var shown = ChallengeListView.instance.currentlyDownloadedChallenges.Values.Select(o => o.GetComponent<ChallengeInfo>()).ToList();
+        Assert.Equal(server.ChallengesFor(Player).Select(c => (int)c["challenge_id"]), shown.Select(i => i.challenge_id));
+        Assert.Equal(server.ChallengesFor(Player).Select(c => (string)c["description"]), shown.Select(i => i.description));
+        Assert.All(shown, i => Assert.Equal(ChallengeListView.instance.challengesParent, i.transform.parent));
+        Assert.False(SpriteParser.instance.loadingScreen.activeSelf);
+        // The first challenge is selected on the tablet with its rewards.
+        Challenge first = Integration.instance.openChallengeList[0];
+        Assert.Equal(first.description, ChallengeListView.instance.challengeDescriptionText.text);
+        Assert.Contains(first.rewards.sc.ToString(), Screen());
+        Assert.Contains(first.rewards_rate.a.sc + "-" + first.rewards_rate.a.hc, Screen());
+    }
+
+    [Fact]
+    public void WithoutModelsTheOldListShowsTheNoDollPopUpInstead()
+    {
+        StartGame();
+        Integration.instance.availableDolls.Clear();
+        ChallengeListView.instance.InitWrapper();
+        Engine.RunFor(2);
+        Assert.True(ChallengeListView.instance.noDollPopUP.activeSelf);
+        Assert.Empty(ChallengeListView.instance.currentlyDownloadedChallenges);
+        Assert.Equal(ScreenManager.State.MapView, ScreenManager.instance.currentState);
+    }
+
+    // The prototype scene's objects: a sprite with a box collider, tagged, with the given components.
+    // An accessory template sits under an inactive parent, as a prefab would, so its copies come out active.
+    static GameObject Sprite(string name, string tag, float x, params Type[] components)
+    {
+        if (tag == "Accessory")
+        {
+            GameObject prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            GameObject template = Sprite(name, "", x, components);
+            template.tag = tag;
+            template.transform.SetParent(prefabs.transform, false);
+            return template;
+        }
+        GameObject go = new GameObject(name, new[] { typeof(SpriteRenderer), typeof(BoxCollider2D) }.Concat(components).ToArray());
+        go.tag = tag;
+        go.transform.position = new Vector3(x, 0, 0);
+        return go;
+    }
+
+    [Fact]
+    public void PrototypeAddsDragsAndRemovesAnAccessory()
+    {
+        Engine.Reset();
+        GameObject bag = Sprite("bag", "Accessory", 0, typeof(DeleteAccessory));
+        GameObject menuItem = Sprite("menuItem", "Button", 5, typeof(AddAccessory));
+        AddAccessory add = menuItem.GetComponent<AddAccessory>();
+        add.accsList = new[] { null, null, bag.transform, null, null };
+        GameObject trash = Sprite("trashcan", "Untagged", -5, typeof(Trashcan));
+        new GameObject("input", typeof(DragAndDrop));
+        Engine.Step();
+
+        menuItem.SendMessage("SetAsbag", 2);
+        menuItem.SendMessage("OnMouseDown");
+        GameObject copy = GameObject.FindGameObjectsWithTag("Accessory").Single();
+        Assert.Equal(new Vector3(5, 0, -0.15f), copy.transform.position);
+
+        // Drag it, held 0.2 right of its centre, in small steps (the ray must stay on it) onto the trashcan.
+        Input.SetButton("Fire1", true);
+        for (int i = 0; i <= 25; i++)
+        {
+            Input.mousePosition = new Vector3(5.2f - 0.4f * i, 0, 0);
+            Engine.Step();
+        }
+        Assert.Equal(-5, copy.transform.position.x, 3);
+        Assert.Equal(0, copy.transform.position.z);
+        Assert.False(Rightmenu.rightMenuOpen);
+
+        trash.SendMessage("OnTriggerStay2D", copy.GetComponent<Collider2D>());  // still held: it stays
+        Engine.Step();
+        Assert.Single(GameObject.FindGameObjectsWithTag("Accessory"));
+        Input.SetButton("Fire1", false);
+        Engine.Step();
+        trash.SendMessage("OnTriggerStay2D", copy.GetComponent<Collider2D>());
+        Engine.Step();
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Accessory"));
+    }
+
+    [Fact]
+    public void TrashcanClickRemovesEveryAccessory()
+    {
+        Engine.Reset();
+        GameObject shirt = Sprite("shirt", "Accessory", 0, typeof(DeleteAccessory));
+        GameObject menuItem = Sprite("menuItem", "Button", 5, typeof(AddAccessory));
+        menuItem.GetComponent<AddAccessory>().accsList = new[] { shirt.transform };
+        GameObject trash = Sprite("trashcan", "Untagged", -5, typeof(Trashcan));
+        Engine.Step();
+        menuItem.SendMessage("SetAsshirt");
+        menuItem.SendMessage("OnMouseDown");
+        menuItem.SendMessage("OnMouseDown");
+        Assert.Equal(2, GameObject.FindGameObjectsWithTag("Accessory").Length);
+
+        trash.SendMessage("OnMouseDown");
+        Engine.Step();
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Accessory"));
+    }
+}
