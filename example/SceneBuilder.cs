@@ -1,11 +1,12 @@
 /*
  * The host's part: the blank scene that the game's Unity scene file would hold. Build() makes a
- * GameObject for each manager and view with its component, in the start order of jobs.md §1.3
- * (managers, then the canvas with the views, then the services), and fills every unset serialized
+ * GameObject for each manager and view with its component, in the scene's start order (managers,
+ * then the canvas with the views, then the services), and fills every unset serialized
  * field the way the scene would: a GameObject, Transform or component field gets a blank child
  * object (a UI object with an Image, or the Graphic itself), a field of a manager's type the manager,
  * an array a few blank entries, a list or [Serializable] class an empty one, a sprite a placeholder.
- * Specifics names what the code reaches beyond that: extra components, tags, children, parents.
+ * Specifics names what the code reaches beyond that: extra components, tags, children, parents;
+ * Numbers the serialized speeds and ratios that the jobs' animations and drags need.
  * Prefabs sit under an inactive "Prefabs" object, so their copies come out active.
  */
 using System;
@@ -64,6 +65,14 @@ public static class SceneBuilder
         (@"^(MapView\.map|ShopItemsView\.shop)BoostTimer$", "-"),
         (@"^PortfolioView\.(likersWindow|designPopUp)$", "CanvasGroup +"),
     }.Select(s => (new Regex(s.Item1), s.Item2)).ToArray();
+
+    // Serialized numbers the scene file holds: the speeds of the animations on the jobs' paths (at speed 2
+    // an Animations curve takes half a second, RewardView's particles too).
+    static readonly (Type type, string field, float value)[] Numbers = {
+        (typeof(RewardView), "particleSpeed", 2), (typeof(DesignView), "purchasePopUpSpeed", 2), (typeof(HomeView), "notePadAnimationSpeed", 2),
+        (typeof(RatingView), "ballSpeed", 10), (typeof(RatingView), "vsSpeed", 5),
+        (typeof(ChallengeListView), "tabletAnimationSpeed", 2), (typeof(ChallengeListView), "sideBarAnimationSpeed", 2),
+    };
 
     // Pop-ups, windows and tutorial hands start hidden; the code shows them with SetActive(true).
     static readonly Regex Hidden = new Regex(@"pop ?up|window|hand\d?$", RegexOptions.IgnoreCase);
@@ -125,6 +134,9 @@ public static class SceneBuilder
         screens.IAPWindow.SetActive(false);
 
         foreach (Component c in scene.Values.ToList()) Fill(c, c.gameObject, 0);
+        foreach (var n in Numbers) n.type.GetField(n.field).SetValue(scene[n.type], n.value);
+        DesignView design = (DesignView)scene[typeof(DesignView)];
+        design.currentRatio = design.designViewDoll.rectTransform.rect.height / 800.0f;  // as SetItemToDoll computes it
         return canvas;
     }
 

@@ -415,6 +415,11 @@ public class DesignView : MonoBehaviour {
                 DestroyImmediate(current.GetComponent<Image>().mainTexture, true);
             }
             current.GetComponent<Image>().enabled = false;
+            ItemInfo currentInfo = current.GetComponent<ItemInfo>();
+            currentInfo.softCurrency = 0;
+            currentInfo.hardCurrency = 0;
+            currentInfo.level = 0;
+            currentInfo.locked = false;
         }
 
         ClearItemsInViewObjects();

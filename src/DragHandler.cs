@@ -103,6 +103,8 @@ public class DragHandler : MonoBehaviour, IDragHandler, IEndDragHandler,IBeginDr
     public void Delete()
     {
         DesignView.instance.DeleteItem(GetComponent<ItemInfo>());
+        GetComponent<Image>().enabled = false;
+        GetComponent<Image>().sprite = null;
         DesignView.instance.readyToDelete = false;
     }
 }

@@ -440,10 +440,10 @@ public class GlobalManager : MonoBehaviour
 
 
 
-        softCurrencyText.text = sc.ToString();
-        softCurrencyIAPText.text = sc.ToString();
-        hardCurrencyText.text = hc.ToString();
-        hardCurrencyIAPText.text = hc.ToString();
+        softCurrencyText.text = currentSoftCurrency.ToString();
+        softCurrencyIAPText.text = currentSoftCurrency.ToString();
+        hardCurrencyText.text = currentHardCurrency.ToString();
+        hardCurrencyIAPText.text = currentHardCurrency.ToString();
 
         animatingCurrencies = false;
     }

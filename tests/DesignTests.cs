@@ -15,7 +15,7 @@ public class DesignTests : GameTest
         return ScreenManager.instance.currentState == state && !SpriteParser.instance.loadingScreen.activeSelf;
     }
 
-    /// <summary>The work view as the map's work building opens it.</summary>
+    /// <summary>Starts the game, then the work view.</summary>
     void OpenWork(System.Action<GameServer.Player> player = null)
     {
         StartGame();
@@ -28,6 +28,12 @@ public class DesignTests : GameTest
             RunUntil(() => done);
             RunUntil(() => !GlobalManager.instance.animatingCurrencies, 120);  // the top bar has counted to the fetched amounts
         }
+        ShowWork();
+    }
+
+    /// <summary>The work view as the map's work building opens it.</summary>
+    void ShowWork()
+    {
         ScreenManager.instance.workView.gameObject.SetActive(true);
         Engine.Step();
         ChallengeViewNew.instance.InitWrapper();
@@ -90,6 +96,13 @@ public class DesignTests : GameTest
     {
         OpenChallenge();
         Assert.Equal(3, View.itemsOnDollGameObjects.Count);  // the model's own outfit
+
+        // The model's garment dragged before any tap keeps its place on the doll's 800 px scale.
+        DragHandler hair = View.hairContainer.GetComponent<DragHandler>();
+        hair.OnBeginDrag(new PointerEventData());
+        hair.transform.localPosition = new Vector3(10, -20, 0);
+        hair.OnEndDrag(new PointerEventData());
+        Assert.Equal(10 * 800 / View.designViewDoll.rectTransform.rect.height, View.hairContainer.GetComponent<ItemInfo>().xCord, 3);
         Assert.Equal(new[] { "Lv 2", "Lv 3", "Lv 5" }, Children<ShopInListInfo>(View.shopListParent).Where(s => s.lockImage.activeSelf && s.collectionID > 0).Select(s => s.lockText.text));
 
         OpenCollection(1);
@@ -113,6 +126,7 @@ public class DesignTests : GameTest
         View.shirtsContainer.GetComponent<RectTransform>().anchoredPosition = new Vector2(-200, 0);
         drag.OnEndDrag(new PointerEventData());
         Assert.False(View.itemsOnDollGameObjects.ContainsKey(shirt.item_id));
+        Assert.False(View.shirtsContainer.GetComponent<Image>().enabled);
     }
 
     [Fact]
@@ -194,6 +208,8 @@ public class DesignTests : GameTest
 
         View.submitButton.onClick.Invoke();
         Assert.True(View.purchasableItemsPopUp.activeSelf);
+        Engine.RunFor(1);
+        Assert.Equal(Vector3.one, View.purchasableItemsPopUp.transform.localScale);  // scaled in
         Assert.Equal(shirt.softCurrency.ToString(), View.purchaseablePopUpSoftCurrOverall.text);
         Assert.False(View.notEnoughText.enabled);
         View.purchaseablePopUp_BuyButton.onClick.Invoke();
@@ -207,6 +223,26 @@ public class DesignTests : GameTest
         Assert.Equal(sc - shirt.softCurrency + 200, Player.auth.sc);
         Assert.Equal(ScreenManager.State.RewardView, ScreenManager.instance.currentState);
         Assert.Equal((shown - shirt.softCurrency).ToString(), GlobalManager.instance.softCurrencyText.text);
+    }
+
+    [Fact]
+    public void AModelsOwnGarmentsStayFreeAfterAnEarlierDesignPricedThatPlace()
+    {
+        OpenChallenge();
+        OpenCollection(1);
+        View.GetAllItemsButton.onClick.Invoke();
+        Engine.RunFor(1);
+        Tap(CashItems(3).First().item_id);  // priced pants in the pants place, then Kim, who wears her own pants
+        int sc = Player.auth.sc;
+        ShowWork();
+        ChallengeViewNew.instance.ChallengeViewGoButtonWrapper(Integration.instance.openChallengeList.First(c => c.challenge_id == 2));
+        RunUntil(() => Loaded(ScreenManager.State.DesignView));
+
+        View.submitButton.onClick.Invoke();
+        Assert.False(View.purchasableItemsPopUp.activeSelf);  // nothing to buy: submitted at once
+        RunUntil(() => server.designs.Any(d => d.user_id == Player.auth.user_id));
+        Assert.Equal(2, server.designs.Last().challenge_id);
+        Assert.Equal(sc + 150, Player.auth.sc);
     }
 
     [Fact]
@@ -301,17 +337,37 @@ public class DesignTests : GameTest
         Assert.Contains("200", Screen());
         Assert.Contains("60", Screen());
         int level = GlobalManager.instance.userLevel;
-        for (int i = 0; i < 2; i++)  // cash, then XP
-        {
-            RunUntil(() => RewardView.instance.canPress && !RewardView.instance.animatingSwag);
-            RewardView.instance.GetSwag();
-        }
+        RunUntil(() => RewardView.instance.canPress && !RewardView.instance.animatingSwag);
+        RewardView.instance.GetSwag();  // the cash counts up before the bag is empty
+        RunUntil(() => GlobalManager.instance.softCurrencyText.text == Player.auth.sc.ToString());
+        RunUntil(() => RewardView.instance.canPress && !RewardView.instance.animatingSwag);
+        RewardView.instance.GetSwag();  // the XP
         RunUntil(() => GlobalManager.instance.lvlUpPopUp.activeSelf);
         Assert.Contains("You have reached level 2!", Screen());
         Assert.Contains("You unlocked the Gala collection!", Screen());
         RunUntil(() => Loaded(ScreenManager.State.WorkView));
-        RunUntil(() => GlobalManager.instance.softCurrencyText.text == Player.auth.sc.ToString());  // counted up
         Assert.Equal(level + 1, GlobalManager.instance.userLevel);
+    }
+
+    [Fact]
+    public void AQuestFromTheBoardRewardsTheModelThatTheDollMet()
+    {
+        StartGame();
+        HomeView.instance.InitWrapper();
+        RunUntil(() => Loaded(ScreenManager.State.HomeView));
+        HomeView.instance.currentlyDownloadedQuestss[102].GetComponent<QuestInfo>().questButton.onClick.Invoke();
+        HomeView.instance.goToQuestButton.onClick.Invoke();
+        RunUntil(() => Loaded(ScreenManager.State.DesignView));
+        OpenCollection(1);
+        View.GetAllItemsButton.onClick.Invoke();
+        Engine.RunFor(1);
+        Tap(CashItems(16).First().item_id);
+        Tap(CashItems(3).First().item_id);
+        View.submitButton.onClick.Invoke();
+        View.purchaseablePopUp_BuyButton.onClick.Invoke();
+        RunUntil(() => server.designs.Any(d => d.quest_id == 102) && Loaded(ScreenManager.State.RewardView));
+        Engine.RunFor(1);
+        Assert.Contains("You met <color=#5B6BA6FF>Taylor</color>. She was impressed with your style.", Screen());
     }
 
     [Fact]

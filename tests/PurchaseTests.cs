@@ -53,7 +53,7 @@ public class PurchaseTests : GameTest
     }
 
     [Fact]
-    public void ConvertingTenDiamondsAsksThenTheServerMovesThemToCash()
+    public void ConvertingTenDiamondsTwiceAsksThenTheServerMovesThemToCash()
     {
         StartGame();
         int sc = Player.auth.sc, hc = Player.auth.hc;
@@ -62,10 +62,16 @@ public class PurchaseTests : GameTest
         Assert.True(IAPManager.instance.confirmationWindow.activeSelf);
         Assert.Contains("Would you like to convert 10 diamonds to 500 cash?", Screen());
         IAPManager.instance.confirmationWindowButton.onClick.Invoke();
+        RunUntil(() => Player.auth.hc == hc - 10);
+        Engine.RunFor(1);
 
-        RunUntilCounters(sc + 500, hc - 10);
-        Assert.Equal(sc + 500, Player.auth.sc);
-        Assert.Equal(hc - 10, Player.auth.hc);
+        // A second conversion confirmed while the counters still count the first: they end on the latest sums.
+        Assert.True(GlobalManager.instance.animatingCurrencies);
+        IAPManager.instance.Click10Diamonds();
+        IAPManager.instance.confirmationWindowButton.onClick.Invoke();
+        RunUntilCounters(sc + 1000, hc - 20);
+        Assert.Equal(sc + 1000, Player.auth.sc);
+        Assert.Equal(hc - 20, Player.auth.hc);
         Assert.False(IAPManager.instance.notEnoughDiamondsPopUp.activeSelf);
     }
 

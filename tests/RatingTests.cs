@@ -48,6 +48,7 @@ public class RatingTests : GameTest
         Assert.Equal(Integration.instance.duel.duelPairList[2].entryOne.username, Rating.winnerUsername.text);
         RunUntil(() => Rating.rewardPopUp.activeSelf);
         Assert.Equal("50", Rating.rewardText.text);
+        Assert.Equal(Vector3.one, Rating.middleVsRectTransform.localScale);  // the duel's animation is over
         RunUntil(() => Votes.Length == 3);
         Assert.Equal(Integration.instance.duel.duelPairList.Select(p => p.entryOne.save_id), Votes.Select(v => v.winner_save_id.Value));
         Assert.Equal(sc + 50, Player.auth.sc);

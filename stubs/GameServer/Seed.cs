@@ -104,10 +104,10 @@ namespace GameServer
             AddChallenge(5, "Office chic", dolls[3], 120, 0, 30);
             AddChallenge(6, "Winter ball", dolls[4], 250, 3, 70);
 
-            // The daily task: meeting R.Hanna; then the home quests, one locked for half an hour.
+            // The daily task: meeting R.Hanna; then the home quests, each with a model, one locked for half an hour.
             dailyTask = NewQuest(100, "Party at the club with R.Hanna", dolls[0], 150, 2, 50, 3);
             quests.Add(NewQuest(101, "Coffee date with Kim", dolls[1], 100, 0, 30, 3));
-            quests.Add(NewQuest(102, "Movie premiere", null, 120, 1, 40, 4));
+            quests.Add(NewQuest(102, "Movie premiere", dolls[2], 120, 1, 40, 4));
             quests.Add(NewQuest(103, "Birthday bash", dolls[3], 180, 2, 50, 5));
             quests[2].state = "locked";
             quests[2].state_time_left = 1800;
