@@ -47,6 +47,10 @@ public class AddElementsToRightMenu : MonoBehaviour
             // The collider size starts from the sprite bounds. Shoes widen it by 1.25 by 1.26 and
             // hair by 1.1 by 1.09, so a 2 by 1 shoe sprite gets a 2.5 by 1.26 collider.
             Vector2 size = children[i].GetComponent<SpriteRenderer>().sprite.bounds.size;
+
+            // set the scale 
+            children[i].transform.localScale = new Vector3(1f, 1f, 1f);
+
             // For different proportions
             if (elements[i].name == "shoes")
             {
@@ -59,9 +63,6 @@ public class AddElementsToRightMenu : MonoBehaviour
                 size = new Vector2(size.x * 1.1f, size.y * 1.09f);
                 children[i].transform.localScale = new Vector3(1.49816f,1.49816f,1.49816f);                
             }
-
-            // set the scale 
-            children[i].transform.localScale = new Vector3(1f, 1f, 1f);
 
             children[i].GetComponent<BoxCollider2D>().size = size;
             children[i].GetComponent<BoxCollider2D>().enabled = true;

@@ -76,10 +76,12 @@ public class Animations : MonoBehaviour
 
     public void StopAllAnimations()
     {
-        homeAnimator.StopPlayback();
-        shopAnimator.StopPlayback();
-        theaterAnimator.StopPlayback();
-        ratingAnimator.StopPlayback();
+        workAnimator.enabled = false;
+        homeAnimator.enabled = false;
+        shopAnimator.enabled = false;
+        theaterAnimator.enabled = false;
+        ratingAnimator.enabled = false;
+        topListAnimator.enabled = false;
     }
 
 }

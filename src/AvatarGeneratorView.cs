@@ -79,6 +79,12 @@ public class AvatarGeneratorView : MonoBehaviour
     {
         GlobalManager.instance.topBarHomebutton.enabled = false;
 
+        currentItemsOnFace.Clear();
+        submitButton.onClick.RemoveAllListeners();
+        submitButton.onClick.AddListener(() =>
+        {
+            SubmitAvatar();
+        });
         ScreenManager.instance.ShowAvatarGeneratorView();
         StartCoroutine(TweenButtons());
         InitializeFace();
@@ -411,6 +417,7 @@ public class AvatarGeneratorView : MonoBehaviour
        
         ScaleItemToScreenSize(info,img);
         SetItemPosition(info,img.GetComponent<Transform>(),ratio);
+        img.GetComponent<ItemInfo>().avatarItemInfo = info;
         currentItemsOnFace.Add(info);
         
     }

@@ -28,6 +28,8 @@ public class AvatarItemInListTemplate : PooledScrollRectElement<AvatarItem>
     public bool imageDownloaded;
     public override void Setup(int placement, List<AvatarItem> allData)
     {
+        // A load still running for the previous item would make a second sprite, so it is stopped.
+        StopAllCoroutines();
         eventAdded = false;
         // Reused entries keep their old listeners, so those are removed before the new one is
         // added.
@@ -81,11 +83,11 @@ public class AvatarItemInListTemplate : PooledScrollRectElement<AvatarItem>
             var sprite = Sprite.Create(loadedTex, new Rect(0f, 0f, loadedTex.width, loadedTex.height),
                 new Vector2(0.5f, 0.5f));
             img.sprite = sprite;
+            imageDownloaded = true;
         }
         
         loadingCircle.SetActive(false);
         itemImage.enabled = true;
-        imageDownloaded = true;
     }
 
     public IEnumerator DownloadItemImg(string url)

@@ -121,12 +121,12 @@ public class ChallengeInfo : MonoBehaviour
         else
         {
             // Every state other than "open", such as "soon" or "locked", shows the lock and the
-            // locked pop-up with the doll's name.
+            // locked pop-up with the model's name shown on the card ("Boss" without a doll).
             lockedChallengeTextures.SetActive(true);
             challengeButton.onClick.RemoveAllListeners();
             challengeButton.onClick.AddListener(() =>
             {
-                ChallengeViewNew.instance.ShowDollLockedPopUp(challenge.doll.doll_name);
+                ChallengeViewNew.instance.ShowDollLockedPopUp(modelNameText.text);
             });
         }
 

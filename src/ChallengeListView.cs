@@ -211,9 +211,12 @@ public class ChallengeListView : MonoBehaviour
                     }
                 }
                             StartCoroutine(Animations.instance.RectTransformAnimationCurve(sideBarRectTransform,sideBarAnimationCurve, sideBarHideSpot, sideBarViewSpot,sideBarAnimationSpeed));
+        if (usedFirstChallenge)
+        {
              GameObject temp = currentlyDownloadedChallenges[firstChallengeInfo.challenge_id];
                             ChallengeViewAsSelectedChallenge(temp.GetComponent<ChallengeInfo>());
                             StartCoroutine(Animations.instance.RectTransformAnimationCurve(tabletRectTransform, tabletAnimationCurve, tabletHideSpot, tabletViewSpot, tabletAnimationSpeed));
+        }
                             
 
         ChallengesInitialized = true;
@@ -238,6 +241,8 @@ public class ChallengeListView : MonoBehaviour
         while (userInChallengeView && secondsToOpen > 0)
         {
             yield return new WaitForSeconds(1);
+            if (info == null)
+                yield break;
             secondsToOpen--;
 
             ratio = ((float)secondsToOpen) / ((float)maxSeconds);
@@ -302,6 +307,7 @@ public class ChallengeListView : MonoBehaviour
         }
 
         currentlyDownloadedChallenges.Clear();
+        downloaded = 0;
 
     }
      

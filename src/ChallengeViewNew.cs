@@ -474,7 +474,7 @@ public class ChallengeViewNew : MonoBehaviour
         {
             boostTimer.text = string.Format("{0:D2}:{1:D2}", firstSpan.Minutes, (firstSpan.Seconds));
         }
-        else boostTimer.text = string.Format("{0:D2}:{1:D2}", firstSpan.Minutes, (firstSpan.Seconds));
+        else boostTimer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", firstSpan.Hours, firstSpan.Minutes, (firstSpan.Seconds));
         while (userInChallengeView && secondsToOpen > 0)
         {
             yield return new WaitForSeconds(1);
@@ -484,7 +484,7 @@ public class ChallengeViewNew : MonoBehaviour
             {
                 boostTimer.text = string.Format("{0:D2}:{1:D2}", span.Minutes, (span.Seconds));
             }
-            else boostTimer.text = string.Format("{0:D2}:{1:D2}", span.Minutes, (span.Seconds));
+            else boostTimer.text = string.Format("{0:D2}:{1:D2}:{2:D2}", span.Hours, span.Minutes, (span.Seconds));
 
             if (secondsToOpen < 1)
             {

@@ -42,6 +42,7 @@ public class DailyLogin : MonoBehaviour
         {
             UnixTimeStampToDateTime(int.Parse(time.downloadHandler.text));
         }
+        time.Dispose();
     }
 
     public void UnixTimeStampToDateTime(int unixTimeStamp)
@@ -82,5 +83,6 @@ public class DailyLogin : MonoBehaviour
             PlayerPrefs.SetString(lastLoginPlayerPrefsID, time.downloadHandler.text);
             PlayerPrefs.Save();
         }
+        time.Dispose();
     }
 }

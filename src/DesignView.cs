@@ -502,6 +502,7 @@ public class DesignView : MonoBehaviour {
         if (userWardrobeitems.Count > 0)
         {
             userWardrobeInList = true;
+            itemsInViewData = userWardrobeitems;
             SortList(userWardrobeitems);
             ItemList.instance.SetItems(userWardrobeitems);
         }
@@ -705,6 +706,7 @@ public class DesignView : MonoBehaviour {
         {
             itemList.Remove(item);
         }
+        itemList.InsertRange(0, notSortingItems);
         for (int i2 = 0; i2 < itemListOnTop.Count; i2++)
         {
             itemList.Remove(itemListOnTop[i2]);
@@ -810,7 +812,7 @@ public class DesignView : MonoBehaviour {
 
     public void SortItemLayersHairOnTop()
     {
-        for (int i = 0; i < itemsOnDollGameObjects.Values.Count; i++)
+        for (int i = 0; i < designViewDoll.GetComponent<Transform>().childCount; i++)
         {
             if (designViewDoll.GetComponent<Transform>().GetChild(i).GetComponent<ItemInfo>().itemCategoryId == 6)
             {

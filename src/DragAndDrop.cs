@@ -42,7 +42,7 @@ public class DragAndDrop : MonoBehaviour {
                
                 if (target != null)
                 {
-                    target.position = new Vector3(hit.point.x - offset.x, hit.point.y - offset.y, 0f);
+                    target.position = new Vector3(r.origin.x - offset.x, r.origin.y - offset.y, 0f);
                 }
             }
          

@@ -42,7 +42,7 @@ public class FlyOutMenu : LayoutGroup
             return;
         }
 
-        float m_delayPerChild = 100/transform.childCount ;
+        float m_delayPerChild = 100f/transform.childCount ;
 
 
         for (int i = 0; i < transform.childCount; i++)
@@ -71,7 +71,7 @@ public class FlyOutMenu : LayoutGroup
                     child.localPosition = destination;
 
                     Vector2 newAnchor = new Vector2(.5f, .5f);
-                    child.pivot = child.anchorMax = child.anchorMax = newAnchor;
+                    child.pivot = child.anchorMin = child.anchorMax = newAnchor;
                 }
                 
             }

@@ -66,6 +66,7 @@ public class GooglePlayServices : MonoBehaviour {
 		}
 		else {
 			googlePlayServicesFailed = 1;
+			saving = false;
 		}
 	}
 
@@ -80,6 +81,7 @@ public class GooglePlayServices : MonoBehaviour {
 
 		} else {
 			googlePlayServicesFailed = 1;
+			saving = false;
 		}
 	}
 

@@ -163,6 +163,8 @@ public class HomeView : MonoBehaviour
 		float ratio = 0f;
 		while (userInQuestView && secondsToOpen > 0) {
 			yield return new WaitForSeconds (1f);
+			if (info == null)
+				yield break;
 			secondsToOpen--;
 			ratio = (float)secondsToOpen / (float)maxSeconds;
 			if (selectedQuestInfo == info) {

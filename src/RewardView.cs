@@ -598,7 +598,11 @@ public class RewardView : MonoBehaviour {
 		rewardTaskPopUp.GetComponent<RectTransform>().DOScale(Vector3.one, 0.5f)
 			.SetEase(Ease.InQuart);
 
-		youHaveMetText.text											= string.Format("You met <color=#5B6BA6FF>{0}</color>. She was impressed with your style.", info.rewards.doll.doll_name);
+		if (info.rewards.doll != null) {
+
+			youHaveMetText.text										= string.Format("You met <color=#5B6BA6FF>{0}</color>. She was impressed with your style.", info.rewards.doll.doll_name);
+
+		}
 
 		GlobalManager.instance.UpdateCurrenciesRewardView(totalScCost, totalHcCost);
 

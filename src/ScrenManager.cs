@@ -27,7 +27,7 @@ public class ScrenManager : MonoBehaviour
     }
     public IEnumerator ViewTransition(RectTransform rectToTransition, Vector2 origin, Vector2 target, float speed)
     {
-        rectToTransition.anchoredPosition = transitionFromPosition;
+        rectToTransition.anchoredPosition = origin;
         rectToTransition.GetComponent<CanvasGroup>().alpha = 1;
         inTransition = true;
         while (true)

@@ -59,6 +59,7 @@ public class SocialShare : MonoBehaviour
 		yield return www;
 
 		picToShare = www.texture;
+		www.Dispose();
 		imgDownloadComplete = true;
 
 		if (RewardView.instance.wantToShare)

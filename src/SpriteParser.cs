@@ -4,8 +4,8 @@
  * images to disk as PNG files. Callers reach it through the static instance and must run each
  * method with StartCoroutine. The downloads share this object's state: most clear isDownloading
  * when their request finishes, so with overlapping requests it reflects only the latest one, and
- * urlDownloadCounter is bumped as most requests finish. Every texture starts in the format set in
- * Awake, and every sprite covers the whole texture with a centred pivot.
+ * urlDownloadCounter is bumped as most requests finish. Every texture made here starts in the format
+ * set in Awake, and every sprite covers the whole texture with a centred pivot.
  */
 using UnityEngine;
 using System.Collections;
@@ -159,9 +159,10 @@ public class SpriteParser : MonoBehaviour
             www.LoadImageIntoTexture(texture);
             var img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             if (image != null)
+            {
                 image.sprite = img;
-
-            image.enabled = true;
+                image.enabled = true;
+            }
             www.Dispose();
             www = null;
         }
@@ -193,10 +194,11 @@ public class SpriteParser : MonoBehaviour
         www.LoadImageIntoTexture(texture);
         var img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         if (image != null)
+        {
             image.sprite = img;
-
-        image.enabled = true;
-        image.color = Color.white;
+            image.enabled = true;
+            image.color = Color.white;
+        }
         
 
     }
@@ -224,10 +226,11 @@ public class SpriteParser : MonoBehaviour
         www.LoadImageIntoTexture(texture);
         var img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         if (image != null)
+        {
             image.sprite = img;
-
-        image.enabled = true;
-        image.color = fadeColor;
+            image.enabled = true;
+            image.color = fadeColor;
+        }
 
 
     }
@@ -250,9 +253,11 @@ public class SpriteParser : MonoBehaviour
 
         www.LoadImageIntoTexture(texture);
         var img = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
-        image.enabled = true;
         if (image != null)
+        {
+            image.enabled = true;
             image.sprite = img;
+        }
 
         loading.SetActive(false);
     }
@@ -327,17 +332,13 @@ public class SpriteParser : MonoBehaviour
         isDownloading = true;
 
 
-        Texture2D texture = new Texture2D(1, 1, format, false);
         WWW www = new WWW(url);
         yield return www;
 
         urlDownloadCounter++;
         isDownloading = false;
 
-        www.LoadImageIntoTexture(texture);
-
-
-        tex = texture;
+        www.LoadImageIntoTexture(tex);
     }
 
     #endregion

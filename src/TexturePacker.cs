@@ -12,6 +12,7 @@ public class TexturePacker : MonoBehaviour {
 
     public Texture2D[] atlasTextures;
     public Rect[] rects;
+    public Texture2D atlas;
 
     public List<Texture2D> textures = new List<Texture2D>();
 
@@ -30,7 +31,7 @@ public class TexturePacker : MonoBehaviour {
     {
         print("packing");
         atlasTextures = textures.ToArray();
-        Texture2D atlas = new Texture2D(2048, 2048);
+        atlas = new Texture2D(2048, 2048);
         rects = atlas.PackTextures(atlasTextures, 2, 2048, true);
     }
 }

@@ -50,6 +50,7 @@ public class AvatarTests : GameTest
         Assert.Equal("dark", hair.color);
         Assert.Equal(hair.id, OnFace(View.hairContainer));
         Assert.Same(View.faceParent.transform, View.hairContainer.transform.parent);
+        Assert.Single(View.currentItemsOnFace, a => a.category_id == (int)Cat.NewHair);  // the default hair is replaced
 
         View.submitButton.onClick.Invoke();
         RunUntil(() => ScreenManager.instance.currentState == ScreenManager.State.MapView);
@@ -109,5 +110,12 @@ public class AvatarTests : GameTest
         RunUntil(() => ScreenManager.instance.currentState == ScreenManager.State.PortfolioView);
         Assert.Equal(eyes.id, Stored(Cat.Eyes));
         Assert.Equal(6, Player.avatar.Count);
+
+        // A new avatar made after that starts from six parts and is posted as a new one.
+        View.Init();
+        Engine.RunFor(1);
+        Assert.Equal(6, View.currentItemsOnFace.Count);
+        View.submitButton.onClick.Invoke();
+        RunUntil(() => ScreenManager.instance.currentState == ScreenManager.State.MapView);
     }
 }

@@ -61,6 +61,8 @@ public class ChallengeTests : GameTest
     [Fact]
     public void LockedChallengeShowsItsLockTimerAndWhoItNeeds()
     {
+        server.challenges[2].state = "locked";  // the boss's job, which has no model
+        server.challenges[2].state_time_left = 3600;
         OpenWork();
         ChallengeInfo beach = Card(3);  // opens an hour after the server started
         Assert.True(beach.lockedChallengeTextures.activeSelf);
@@ -74,6 +76,9 @@ public class ChallengeTests : GameTest
         Assert.Contains(" Taylor ", Work.lockedDollPopUpText.text);
         Assert.Contains("DollLockedPopUp", Analytics.Screens);
         Assert.False(Work.detailsPage.activeSelf);
+
+        Card(2).challengeButton.onClick.Invoke();
+        Assert.Contains(" Boss ", Work.lockedDollPopUpText.text);
     }
 
     [Fact]

@@ -161,7 +161,7 @@ public class DesignTests : GameTest
         items.Add(free);
 
         View.SortList(items);
-        Assert.DoesNotContain(free, items);
+        Assert.Same(free, items.First());  // a free item stands first, out of the price order
         Assert.Same(owned, items.Last());
         Assert.True(owned.owned && !owned.locked && owned.softCurrency == 0);
         Item highLevel = items.First(i => i.collectionId == 5);
@@ -169,19 +169,21 @@ public class DesignTests : GameTest
         Assert.Equal("5", highLevel.lockText);
         Item hc = items.First(i => i.collectionId == 1 && i.hardCurrency > 0);
         Assert.Equal(Item.LockSprite.hcLock, hc.spriteState);
-        List<int> values = items.Take(items.Count - 1).Select(i => i.sortingValue).ToList();
+        List<int> values = items.Skip(1).Take(items.Count - 2).Select(i => i.sortingValue).ToList();
         Assert.Equal(values.OrderBy(v => v), values);
 
         View.listSortedExpensiveOnTop = true;
         View.SortList(items);
-        values = items.Take(items.Count - 1).Select(i => i.sortingValue).ToList();
+        Assert.Same(free, items.First());
+        values = items.Skip(1).Take(items.Count - 2).Select(i => i.sortingValue).ToList();
         Assert.Equal(values.OrderByDescending(v => v), values);
     }
 
     [Fact]
     public void PriceSortButtonReversesTheShownList()
     {
-        OpenChallenge();
+        int[] owned = { 1006, 1007 };  // of collections 2 and 3
+        OpenChallenge(p => p.auth.wardrobe.AddRange(owned));
         OpenCollection(1);
         View.GetAllItemsButton.onClick.Invoke();  // cash items (40) and diamond items (55 a diamond)
         Engine.RunFor(1);
@@ -193,6 +195,12 @@ public class DesignTests : GameTest
         List<Item> after = Tiles().Select(t => t.itemInfo).ToList();
         Assert.Equal(before.OrderByDescending(i => i.sortingValue).Select(i => i.sortingValue), after.Select(i => i.sortingValue));
         Assert.Equal(before.Select(i => i.item_id).OrderBy(id => id), after.Select(i => i.item_id).OrderBy(id => id));
+
+        // The wardrobe is what the button sorts once it is shown.
+        View.GetWardrobeItemsButton.onClick.Invoke();
+        View.ChangeSortingOrder();
+        Engine.RunFor(1);
+        Assert.Equal(owned, Tiles().Select(t => t.itemInfo.item_id).OrderBy(id => id));
     }
 
     [Fact]
@@ -309,6 +317,13 @@ public class DesignTests : GameTest
         int[] owned = { 1005, 1025 };  // a shirt and trousers of collection 1, in the player's wardrobe
         OpenQuest(p => p.auth.wardrobe.AddRange(owned));
         Assert.Empty(View.itemsOnDollGameObjects);
+        // Hair put on an empty doll goes over every other layer.
+        OpenCollection(1);
+        View.GetAllItemsButton.onClick.Invoke();
+        Engine.RunFor(1);
+        Tap(CashItems(6).First().item_id);
+        Assert.Equal(View.designViewDoll.transform.childCount - 1, View.hairContainer.transform.GetSiblingIndex());
+        View.hairContainer.GetComponent<DragHandler>().Delete();
         OpenCollection(0);
         View.GetAllItemsButton.onClick.Invoke();
         Engine.RunFor(1);
@@ -352,22 +367,37 @@ public class DesignTests : GameTest
     [Fact]
     public void AQuestFromTheBoardRewardsTheModelThatTheDollMet()
     {
+        server.quests[0].rewards.doll = null;  // quest 101 rewards no model
         StartGame();
+        SubmitQuestFromTheBoard(102, 0);
+        Engine.RunFor(1);
+        Assert.Contains("You met <color=#5B6BA6FF>Taylor</color>. She was impressed with your style.", Screen());
+
+        // Without a model the reward view still counts what was paid.
+        RunUntil(() => !GlobalManager.instance.animatingCurrencies);
+        int shown = int.Parse(GlobalManager.instance.softCurrencyText.text);
+        int paid = SubmitQuestFromTheBoard(101, 1);
+        RunUntil(() => GlobalManager.instance.softCurrencyText.text == (shown - paid).ToString());
+    }
+
+    /// <summary>Dresses the board's quest in the nth cash shirt and pants of collection 1 and pays; returns the cost.</summary>
+    int SubmitQuestFromTheBoard(int questId, int n)
+    {
         HomeView.instance.InitWrapper();
         RunUntil(() => Loaded(ScreenManager.State.HomeView));
-        HomeView.instance.currentlyDownloadedQuestss[102].GetComponent<QuestInfo>().questButton.onClick.Invoke();
+        HomeView.instance.currentlyDownloadedQuestss[questId].GetComponent<QuestInfo>().questButton.onClick.Invoke();
         HomeView.instance.goToQuestButton.onClick.Invoke();
         RunUntil(() => Loaded(ScreenManager.State.DesignView));
         OpenCollection(1);
         View.GetAllItemsButton.onClick.Invoke();
         Engine.RunFor(1);
-        Tap(CashItems(16).First().item_id);
-        Tap(CashItems(3).First().item_id);
+        Item shirt = CashItems(16)[n], pants = CashItems(3)[n];
+        Tap(shirt.item_id);
+        Tap(pants.item_id);
         View.submitButton.onClick.Invoke();
         View.purchaseablePopUp_BuyButton.onClick.Invoke();
-        RunUntil(() => server.designs.Any(d => d.quest_id == 102) && Loaded(ScreenManager.State.RewardView));
-        Engine.RunFor(1);
-        Assert.Contains("You met <color=#5B6BA6FF>Taylor</color>. She was impressed with your style.", Screen());
+        RunUntil(() => server.designs.Any(d => d.quest_id == questId) && Loaded(ScreenManager.State.RewardView));
+        return shirt.softCurrency + pants.softCurrency;
     }
 
     [Fact]

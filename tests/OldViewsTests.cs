@@ -37,6 +37,17 @@ public class OldViewsTests : GameTest
         Assert.Equal(ScreenManager.State.MapView, ScreenManager.instance.currentState);
     }
 
+    [Fact]
+    public void WithNoOpenChallengeTheOldListStillOpens()
+    {
+        server.challenges.Clear();
+        StartGame();
+        ChallengeListView.instance.InitWrapper();
+        RunUntil(() => ScreenManager.instance.currentState == ScreenManager.State.WorkView);
+        Assert.Empty(ChallengeListView.instance.currentlyDownloadedChallenges);
+        Assert.True(ChallengeListView.instance.ChallengesInitialized);
+    }
+
     // The prototype scene's objects: a sprite with a box collider, tagged, with the given components.
     // An accessory template sits under an inactive parent, as a prefab would, so its copies come out active.
     static GameObject Sprite(string name, string tag, float x, params Type[] components)
@@ -82,6 +93,13 @@ public class OldViewsTests : GameTest
         }
         Assert.Equal(-5, copy.transform.position.x, 3);
         Assert.Equal(0, copy.transform.position.z);
+        // A jump that leaves every collider in one frame still carries it with the pointer.
+        Input.mousePosition = new Vector3(2.2f, 0, 0);
+        Engine.Step();
+        Assert.Equal(2, copy.transform.position.x, 3);
+        Input.mousePosition = new Vector3(-4.8f, 0, 0);
+        Engine.Step();
+        Assert.Equal(-5, copy.transform.position.x, 3);
         Assert.False(Rightmenu.rightMenuOpen);
 
         trash.SendMessage("OnTriggerStay2D", copy.GetComponent<Collider2D>());  // still held: it stays
@@ -92,6 +110,27 @@ public class OldViewsTests : GameTest
         trash.SendMessage("OnTriggerStay2D", copy.GetComponent<Collider2D>());
         Engine.Step();
         Assert.Empty(GameObject.FindGameObjectsWithTag("Accessory"));
+    }
+
+    [Fact]
+    public void ACategoryFillsTheRightMenuAndScalesShoesUp()
+    {
+        Engine.Reset();
+        GameObject menu = new GameObject("rightMenu");
+        GameObject slot = Sprite("menuItem", "Button", 5, typeof(AddAccessory));
+        slot.transform.SetParent(menu.transform, false);
+        GameObject shoes = Sprite("shoes", "", 0);
+        shoes.GetComponent<SpriteRenderer>().sprite = UnityEngine.Sprite.Create(new Texture2D(200, 100), new Rect(0, 0, 200, 100), new Vector2(0.5f, 0.5f));
+        GameObject category = Sprite("shoesCategory", "Button", 8, typeof(AddElementsToRightMenu));
+        category.GetComponent<AddElementsToRightMenu>().elements = new[] { shoes.transform };
+        category.GetComponent<AddElementsToRightMenu>().rightMenu = menu.transform;
+        Engine.Step();
+
+        category.SendMessage("OnMouseDown");
+        Assert.Same(shoes.GetComponent<SpriteRenderer>().sprite, slot.GetComponent<SpriteRenderer>().sprite);
+        Assert.Equal(new Vector3(1.49816f, 1.49816f, 1.49816f), slot.transform.localScale);
+        Assert.Equal(new Vector2(2.5f, 1.26f), slot.GetComponent<BoxCollider2D>().size);
+        Assert.True(Rightmenu.rightMenuOpen);
     }
 
     [Fact]

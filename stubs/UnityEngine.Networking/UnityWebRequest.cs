@@ -22,6 +22,8 @@ namespace UnityEngine.Networking
         public bool isError { get { return task.Result.status == 0; } }
         public string error { get { return isError ? task.Result.error : null; } }
         public DownloadHandler downloadHandler { get { return new DownloadHandler { request = this }; } }
+
+        public void Dispose() { }
     }
 
     public class DownloadHandler
