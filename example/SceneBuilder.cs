@@ -175,7 +175,7 @@ public static class SceneBuilder
         foreach (Type t in Game.GetTypes().Where(t => !t.ContainsGenericParameters))
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 if (!f.IsInitOnly && !f.IsLiteral && (typeof(Object).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(bool)))
-                    f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+                    f.SetValue(null, f.FieldType == typeof(bool) ? false : null);
     }
 
     static GameObject Root(string name, params Type[] components)

@@ -151,7 +151,7 @@ public class ChallengeListView : MonoBehaviour
        
                 foreach (Challenge chlg in Integration.instance.openChallengeList)
                 {
-                    GameObject challengeObject = Instantiate(challengePrefab) as GameObject;
+                    GameObject challengeObject = Instantiate(challengePrefab);
                     challengeObject.GetComponent<Transform>().SetParent(challengesParent, false);
                     ChallengeInfo info = challengeObject.GetComponent<ChallengeInfo>();
                     if (!usedFirstChallenge)

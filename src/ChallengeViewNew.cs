@@ -615,7 +615,7 @@ public class ChallengeViewNew : MonoBehaviour
             {
 
                 //create a game object to add to grid object
-                GameObject copy = Instantiate(availableModelPrefab) as GameObject;
+                GameObject copy = Instantiate(availableModelPrefab);
                 copy.transform.SetParent(availableModelsParent, false);
 
                 var info = copy.GetComponent<InvitationObject>();

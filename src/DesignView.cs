@@ -859,7 +859,7 @@ public class DesignView : MonoBehaviour {
         int width = (int)sender.GetComponent<ItemListElement>().itemImage.sprite.rect.width;
         int height = (int)sender.GetComponent<ItemListElement>().itemImage.sprite.rect.height;
 
-        Texture2D tex2D = Instantiate(sender.GetComponent<ItemListElement>().itemImage.sprite.texture) as Texture2D;
+        Texture2D tex2D = Instantiate(sender.GetComponent<ItemListElement>().itemImage.sprite.texture);
         Sprite sp = Sprite.Create(tex2D, new Rect(0, 0, width, height), new Vector2(50, 50));
         newItem.GetComponent<Image>().sprite = sp;
         newItem.GetComponent<Image>().rectTransform.sizeDelta = new Vector2(width, height);

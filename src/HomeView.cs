@@ -168,7 +168,7 @@ public class HomeView : MonoBehaviour
 			secondsToOpen--;
 			ratio = (float)secondsToOpen / (float)maxSeconds;
 			if (selectedQuestInfo == info) {
-				timerText.text = "Quest will open in " + (int)(secondsToOpen / 60) + " minutes";
+				timerText.text = "Quest will open in " + (secondsToOpen / 60) + " minutes";
 			}
 			info.timer.fillAmount = ratio;
 			if (secondsToOpen < 1) {

@@ -37,7 +37,7 @@ namespace UnityEngine
                 values = new Dictionary<string, object>();
                 if (File.Exists(FilePath))
                     foreach (JProperty p in JObject.Parse(File.ReadAllText(FilePath)).Properties())
-                        values[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : p.Value.Type == JTokenType.Float ? (object)(float)p.Value : (string)p.Value;
+                        values[p.Name] = p.Value.Type == JTokenType.Integer ? (int)p.Value : p.Value.Type == JTokenType.Float ? (float)p.Value : (string)p.Value;
                 return values;
             }
         }
