@@ -1,4 +1,4 @@
-// Jobs 4-5: the avatar generator in the tutorial (categories, colours, item tiles, submit) and the avatar
+// The avatar generator in the tutorial (categories, colours, item tiles, submit) and the avatar
 // change from the portfolio.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 9-12: the challenge list, a challenge's details page with the boss challenge's model picker, the daily
+// The challenge list, a challenge's details page with the boss challenge's model picker, the daily
 // task popup and the quest board, each ending in the design view.
 using System;
 using System.Collections;

@@ -1,4 +1,4 @@
-// Jobs 13-16: the dress-up editor, submitting and paying, the loot bag, the voting-results box and share.
+// The dress-up editor, submitting and paying, the loot bag, the voting-results box and share.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

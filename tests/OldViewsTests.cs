@@ -1,4 +1,4 @@
-// Jobs 35-36: the old work view's challenge list, and the old 2D sprite dress-up prototype.
+// The old work view's challenge list, and the old 2D sprite dress-up prototype.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Jobs 20-24: the own portfolio, another player's portfolio and a design's likers, the name change,
+// The own portfolio, another player's portfolio and a design's likers, the name change,
 // a like, the top list.
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 26-27: diamonds and the starter pack bought through the store stand-in, and diamonds turned into cash.
+// Diamonds and the starter pack bought through the store stand-in, and diamonds turned into cash.
 using UnityEngine;
 using Xunit;
 

@@ -1,4 +1,4 @@
-// Jobs 17-19: rating duels and their reward, the challenge boost timer, the map and shop boost timers.
+// Rating duels and their reward, the challenge boost timer, the map and shop boost timers.
 using System;
 using System.Linq;
 using UnityEngine;

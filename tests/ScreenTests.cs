@@ -1,4 +1,4 @@
-// Job 6: moving between screens and what ScreenManager.SetCurrentState does on the way.
+// Moving between screens and what ScreenManager.SetCurrentState does on the way.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

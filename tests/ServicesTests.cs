@@ -1,4 +1,4 @@
-// Jobs 28-34: the notifications inbox, push notifications, the Facebook choice, the daily login check, the
+// The notifications inbox, push notifications, the Facebook choice, the daily login check, the
 // questionnaire, feedback and coming-soon taps, and the refresh on resume from the background.
 using System;
 using System.IO;

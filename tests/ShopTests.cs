@@ -1,4 +1,4 @@
-// Job 25: the shop's collection banners, the item grid of one collection and the purchase window.
+// The shop's collection banners, the item grid of one collection and the purchase window.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

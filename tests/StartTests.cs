@@ -1,4 +1,4 @@
-// Jobs 1-2: the start, the login and the player id kept in the Google Play saved game.
+// The start, the login and the player id kept in the Google Play saved game.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Jobs 7-8: the top bar's level popup and currency counters, the energy timer, the no-energy popup and the
+// The top bar's level popup and currency counters, the energy timer, the no-energy popup and the
 // refill by an ad.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Job 3: the first-launch tutorial, each step reached from where the game reaches it, and the start that
+// The first-launch tutorial, each step reached from where the game reaches it, and the start that
 // resumes it from the stage keys.
 using System.Linq;
 using UnityEngine;
