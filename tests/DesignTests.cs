@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using Cat = Integration.Categories;
 
 public class DesignTests : GameTest
 {
@@ -108,7 +109,7 @@ public class DesignTests : GameTest
         OpenCollection(1);
         View.GetShirtsButton.onClick.Invoke();
         Engine.RunFor(1);
-        Item shirt = CashItems(16).First();
+        Item shirt = CashItems((int)Cat.Shirts).First();
         Assert.Equal(Integration.instance.GetShirts(Integration.instance.GetShopItems(1)).Count, Tiles().Count);
         Assert.Equal(shirt.softCurrency.ToString(), Tiles().First(t => t.itemInfo.item_id == shirt.item_id).lockText.text);
 
@@ -210,7 +211,7 @@ public class DesignTests : GameTest
         OpenCollection(1);
         View.GetShirtsButton.onClick.Invoke();
         Engine.RunFor(1);
-        Item shirt = CashItems(16).First();
+        Item shirt = CashItems((int)Cat.Shirts).First();
         Tap(shirt.item_id);
         int sc = Player.auth.sc, shown = int.Parse(GlobalManager.instance.softCurrencyText.text);
 
@@ -240,7 +241,7 @@ public class DesignTests : GameTest
         OpenCollection(1);
         View.GetAllItemsButton.onClick.Invoke();
         Engine.RunFor(1);
-        Tap(CashItems(3).First().item_id);  // priced pants in the pants place, then Kim, who wears her own pants
+        Tap(CashItems((int)Cat.Pants).First().item_id);  // priced pants in the pants place, then Kim, who wears her own pants
         int sc = Player.auth.sc;
         ShowWork();
         ChallengeViewNew.instance.ChallengeViewGoButtonWrapper(Integration.instance.openChallengeList.First(c => c.challenge_id == 2));
@@ -260,8 +261,8 @@ public class DesignTests : GameTest
         OpenCollection(1);
         View.GetAllItemsButton.onClick.Invoke();
         Engine.RunFor(1);
-        Tap(CashItems(16).First().item_id);
-        Tap(CashItems(3).First().item_id);  // 80 cash in all: 70 short, 2 diamonds
+        Tap(CashItems((int)Cat.Shirts).First().item_id);
+        Tap(CashItems((int)Cat.Pants).First().item_id);  // 80 cash in all: 70 short, 2 diamonds
 
         int hc = Player.auth.hc;
         View.submitButton.onClick.Invoke();
@@ -272,7 +273,7 @@ public class DesignTests : GameTest
         View.buyWithDiamondsButton.onClick.Invoke();
         RunUntil(() => server.designs.Any(d => d.user_id == Player.auth.user_id));
         Assert.Equal(hc - 2, Player.auth.hc);
-        Assert.Equal(10 + 2 * 55 - 80 + 200, Player.auth.sc);
+        Assert.Equal(10 + 2 * GameServer.Server.CashPerDiamond - 80 + 200, Player.auth.sc);
     }
 
     [Fact]
@@ -391,7 +392,7 @@ public class DesignTests : GameTest
         OpenCollection(1);
         View.GetAllItemsButton.onClick.Invoke();
         Engine.RunFor(1);
-        Item shirt = CashItems(16)[n], pants = CashItems(3)[n];
+        Item shirt = CashItems((int)Cat.Shirts)[n], pants = CashItems((int)Cat.Pants)[n];
         Tap(shirt.item_id);
         Tap(pants.item_id);
         View.submitButton.onClick.Invoke();
@@ -420,7 +421,7 @@ public class DesignTests : GameTest
         OpenCollection(1);
         View.GetShirtsButton.onClick.Invoke();
         Engine.RunFor(1);
-        Tap(CashItems(16).First().item_id);
+        Tap(CashItems((int)Cat.Shirts).First().item_id);
         View.submitButton.onClick.Invoke();
         View.purchaseablePopUp_BuyButton.onClick.Invoke();
         RunUntil(() => server.designs.Any(d => d.user_id == Player.auth.user_id) && Loaded(ScreenManager.State.RewardView));

@@ -41,7 +41,7 @@ public class PurchaseTests : GameTest
         UnityEngine.Purchasing.UnityPurchasing.TestPurchasesPaid = true;
 
         IAPManager.instance.BuyStarterPack();
-        RunUntilCounters(sc + 3000, hc + 50);
+        RunUntilCounters(sc + GameServer.Server.StarterPackSc, hc + GameServer.Server.StarterPackHc);
         Assert.True(Player.starterPack);
         Assert.False(IAPManager.instance.StarterPack.activeSelf);
         Assert.False(IAPManager.instance.StarterPackHeadLine.activeSelf);

@@ -47,15 +47,15 @@ public class RatingTests : GameTest
         Assert.True(Rating.winnerBox.activeSelf);
         Assert.Equal(Integration.instance.duel.duelPairList[2].entryOne.username, Rating.winnerUsername.text);
         RunUntil(() => Rating.rewardPopUp.activeSelf);
-        Assert.Equal("50", Rating.rewardText.text);
+        Assert.Equal(GameServer.Server.RatingRewardSc.ToString(), Rating.rewardText.text);
         Assert.Equal(Vector3.one, Rating.middleVsRectTransform.localScale);  // the duel's animation is over
         RunUntil(() => Votes.Length == 3);
         Assert.Equal(Integration.instance.duel.duelPairList.Select(p => p.entryOne.save_id), Votes.Select(v => v.winner_save_id.Value));
-        Assert.Equal(sc + 50, Player.auth.sc);
+        Assert.Equal(sc + GameServer.Server.RatingRewardSc, Player.auth.sc);
 
         Rating.RewardOk();
         RunUntil(() => ScreenManager.instance.currentState == ScreenManager.State.MapView);
-        RunUntil(() => GlobalManager.instance.softCurrencyText.text == (sc + 50).ToString());
+        RunUntil(() => GlobalManager.instance.softCurrencyText.text == (sc + GameServer.Server.RatingRewardSc).ToString());
         Assert.Contains(("RateReward", "normalReward", "reward", 1L), Analytics.Events);
     }
 
@@ -76,7 +76,7 @@ public class RatingTests : GameTest
         Vote(true);
         RunUntil(() => Votes.Length == 3);
         Assert.True(Votes[2].is_last);
-        Assert.Equal(sc + 50, Player.auth.sc);
+        Assert.Equal(sc + GameServer.Server.RatingRewardSc, Player.auth.sc);
     }
 
     [Fact]
@@ -91,7 +91,7 @@ public class RatingTests : GameTest
         Assert.True(GlobalManager.instance.videoBoostInfoPopUp.activeSelf);
         Assert.False(HyprMediateManager.instance.ratingBoost);
         Assert.Contains(("RateReward", "tripleReward", "reward", 1L), Analytics.Events);
-        Assert.Equal(sc + 50, Player.auth.sc);
+        Assert.Equal(sc + GameServer.Server.RatingRewardSc, Player.auth.sc);
     }
 
     [Fact]

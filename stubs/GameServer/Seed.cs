@@ -83,7 +83,7 @@ namespace GameServer
 
             // Models: each wears hair and one outfit from the catalogue.
             string[,] models = { { "R.Hanna", "Pop star", "Barbados" }, { "Kim", "Reality star", "USA" }, { "Taylor", "Singer", "USA" }, { "Gigi", "Model", "USA" }, { "Naomi", "Supermodel", "UK" } };
-            List<Item> hair = items.Where(i => i.categoryId == 6).ToList(), shirts = items.Where(i => i.categoryId == 16).ToList(), pants = items.Where(i => i.categoryId == 3).ToList();
+            List<Item> hair = items.Where(i => i.categoryId == 6).ToList(), shirts = items.Where(i => i.categoryId == (int)Integration.Categories.Shirts).ToList(), pants = items.Where(i => i.categoryId == (int)Integration.Categories.Pants).ToList();
             for (int m = 0; m < models.GetLength(0); m++)
             {
                 int dollId = m + 1;
