@@ -6,7 +6,7 @@
  * object (a UI object with an Image, or the Graphic itself), a field of a manager's type the manager,
  * an array a few blank entries, a list or [Serializable] class an empty one, a sprite a placeholder.
  * Specifics names what the code reaches beyond that: extra components, tags, children, parents;
- * Numbers the serialized speeds and ratios that the jobs' animations and drags need.
+ * Numbers the serialized speeds and ratios that the game's animations and drags need.
  * Prefabs sit under an inactive "Prefabs" object, so their copies come out active.
  */
 using System;
@@ -66,7 +66,7 @@ public static class SceneBuilder
         (@"^PortfolioView\.(likersWindow|designPopUp)$", "CanvasGroup +"),
     }.Select(s => (new Regex(s.Item1), s.Item2)).ToArray();
 
-    // Serialized numbers the scene file holds: the speeds of the animations on the jobs' paths (at speed 2
+    // Serialized numbers the scene file holds: the speeds of the game's animations (at speed 2
     // an Animations curve takes half a second, RewardView's particles too).
     static readonly (Type type, string field, float value)[] Numbers = {
         (typeof(RewardView), "particleSpeed", 2), (typeof(DesignView), "purchasePopUpSpeed", 2), (typeof(HomeView), "notePadAnimationSpeed", 2),
